@@ -26,8 +26,7 @@ public class AudioUIController : MonoBehaviour
     // Questa funzione cambia effettivamente il volume ed è accessibile anche dal bottone
     public void ChangeVolume(float value)
     {
-        // Only the instance is checked here, so a null audioSource on a live instance would throw.
-        if (BackgroundMusic.instance != null)
+        if (BackgroundMusic.instance != null && BackgroundMusic.instance.audioSource != null)
         {
             BackgroundMusic.instance.audioSource.volume = value;
         }

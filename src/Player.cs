@@ -140,8 +140,8 @@ public class Player : MonoBehaviour
     // Gestione dell'Attacco
     private void GestisciAttacco()
     {
-        // Each press restarts the attack; a second press within 1 second schedules another
-        // TerminaAttacco, and the first one ends the attack early.
+        // Each press restarts the attack: the pending TerminaAttacco is cancelled, so the attack
+        // ends 1 second after the last press.
         if (Input.GetButtonDown("Fire1"))
         {
             _staAttaccando = true;
@@ -149,6 +149,7 @@ public class Player : MonoBehaviour
             _animator.SetTrigger("attaccare");
             
             // Usa un delay di 1 secondo per far tornare nello stato di Idle
+            CancelInvoke(nameof(TerminaAttacco));
             Invoke(nameof(TerminaAttacco), 1f);
         }
     }

@@ -78,6 +78,17 @@ public class JobTests
     }
 
     [Fact]
+    public void ChangeVolumeWithoutAnAudioSourceChangesNothing()
+    {
+        var scene = Load("basilica");
+        Frames(1);
+        var source = BackgroundMusic.instance.audioSource;
+        BackgroundMusic.instance.audioSource = null;
+        scene.slider.value = 0.3f;
+        Assert.Equal(1f, source.volume);
+    }
+
+    [Fact]
     public void PlayerWalksWhereTheCameraLooksAndStandsStillWhileAttacking()
     {
         var scene = Load("player");
@@ -100,6 +111,25 @@ public class JobTests
         Near(facing, scene.body.transform.forward);
         Frames(2, Walk);
         Near(new Vector3(3, 0, 0), body.linearVelocity);
+    }
+
+    [Fact]
+    public void ASecondAttackWithinASecondRestartsTheAttackAndItsTimer()
+    {
+        var scene = Load("player");
+        var body = scene.body.GetComponent<Rigidbody>();
+        Action attack = () => { Walk(); Input.buttonsDown.Add("Fire1"); };
+        Frames(40);
+        Frames(1, attack);
+        Frames(24, Walk);
+        Frames(1, attack);
+        Frames(1, () => { Walk(); Mouse(45, 0)(); });
+        Frames(48, Walk);
+        Near(Vector3.zero, body.linearVelocity);
+        Frames(3, Walk);
+        Near(new Vector3(3, 0, 0), body.linearVelocity);
+        Frames(30, Walk);
+        Near(new Vector3(1, 0, 0), scene.body.transform.forward);
     }
 
     [Fact]

@@ -75,6 +75,8 @@ namespace UnityEngine
         internal bool started;
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Engine.time + time));
+
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(c => c.behaviour == this && c.method == methodName);
     }
 
     /// <summary>Position and rotation, local to the parent; no scale.</summary>
