@@ -25,10 +25,9 @@ public class Scene
 
         var music = new GameObject("Music");
         music.AddComponent<AudioSource>();
-        var backgroundMusic = music.AddComponent<BackgroundMusic>();
         var sliderObject = new GameObject("Slider");
         slider = sliderObject.AddComponent<Slider>();
-        backgroundMusic.volumeSlider = slider;
+        music.AddComponent<BackgroundMusic>(backgroundMusic => backgroundMusic.volumeSlider = slider);
         sliderObject.AddComponent<AudioUIController>().volumeSlider = slider;
 
         body = new GameObject("Player");

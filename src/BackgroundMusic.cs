@@ -29,7 +29,8 @@ public class BackgroundMusic : MonoBehaviour
         else
         {
             // A scene reload brings a second copy; destroying it keeps one source playing without
-            // overlap.
+            // overlap, and its slider goes to the instance, so the new scene's slider follows the keys.
+            instance.volumeSlider = volumeSlider;
             Destroy(gameObject);
         }
     }

@@ -42,11 +42,15 @@ namespace UnityEngine
 
         public bool CompareTag(string tag) => this.tag == tag;
 
-        /// <summary>Adds the component and calls its Awake at once, as the engine does.</summary>
-        public T AddComponent<T>() where T : Component, new()
+        /// <summary>
+        /// Adds the component and calls its Awake at once, as the engine does; fields, if given, sets
+        /// what a scene file would hold before Awake.
+        /// </summary>
+        public T AddComponent<T>(Action<T> fields = null) where T : Component, new()
         {
             var component = new T { gameObject = this };
             components.Add(component);
+            fields?.Invoke(component);
             Engine.Send(component, "Awake");
             return component;
         }
